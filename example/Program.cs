@@ -106,10 +106,10 @@ public static class Program
         var shown = Engine.objects.Where(o => o.activeInHierarchy).ToList();
         var texts = shown.Select(o => o.GetComponent<TMP_Text>()).Where(t => t != null && t.text != "");
         var player = shown.Find(o => o.name == "Player");
-        string Places(string tag) => string.Join(" ", shown.Where(o => o.tag == tag).Select(o => o.transform.position));
+        string Places(string tag) => string.Join(" ", shown.Where(o => o.tag == tag).Select(o => $"{o.transform.position} {o.transform.rotation.eulerAngles.z:0}°"));
         return $"scene {SceneManager.activeScene}, time scale {Time.timeScale}, menus: {string.Join(", ", shown.Where(o => o.name.EndsWith("Menu")).Select(o => o.name))}\n"
             + $"texts: {string.Join(" | ", texts.Select(t => t.gameObject.name + " " + t.text))}"
-            + (player == null ? "" : (player.GetComponent<MeshRenderer>().enabled ? $"\nplayer x {player.transform.position.x:0.00}" : "\nplayer exploded")
+            + (player == null ? "" : (player.GetComponent<MeshRenderer>().enabled ? $"\nplayer x {player.transform.position.x:0.00}" : "\nplayer exploded") + $", camera roll {Get("Camera").transform.rotation.eulerAngles.z:0.0}°"
                 + $"\nobstacles: {Places("Obstacle")}\npower-ups: {Places("PowerUp")}");
     }
 
