@@ -16,7 +16,8 @@ public class LoadHighScore : MonoBehaviour
 
     /// <summary>
     /// Called every frame while the run is over, so it must stay idempotent: after saving a new
-    /// record later calls see an equal score and take the else branch.
+    /// record later calls see an equal score and take the else branch, which shows it and leaves
+    /// the new-record text as it is.
     /// </summary>
     public void CheckHighScore()
     {
@@ -35,13 +36,12 @@ public class LoadHighScore : MonoBehaviour
             else //if score isnt bigger, load the saved highscore from PlayerPrefs
             {
                 highScoreText.text = HIGH_SCORE + PlayerPrefs.GetFloat("HighScore").ToString();
-                newHighScoreText.gameObject.SetActive(false);
             }
         }
         //no saved highscore, so set it to 0 and save
         else 
         {
-            // The first finished run only creates the key at 0, so it is not recorded as a high
+            // The first finished run creates the key at 0; the next call records it as a new high
             // score.
             PlayerPrefs.SetFloat("HighScore", 0);
             PlayerPrefs.Save();

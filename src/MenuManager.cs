@@ -10,7 +10,7 @@ public class MenuManager : MonoBehaviour
 {
     /// <summary>
     /// Set by PlayerMovement once the explosion delay has passed; it is never cleared, so the block
-    /// below runs every frame after that.
+    /// below runs every frame after that while the options are closed.
     /// </summary>
     [HideInInspector]
     public bool gameOver;
@@ -54,7 +54,7 @@ public class MenuManager : MonoBehaviour
             RestartGame();
         }
 
-        if (gameOver)
+        if (gameOver && !optionsMenu.activeSelf)
         {
             gameOverMenu.SetActive(true);
             gameOverMenu.GetComponent<LoadHighScore>().CheckHighScore();

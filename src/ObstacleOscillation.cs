@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Pushes the obstacle along +x until its total speed reaches speed.
+/// Swings the obstacle along x between min and max at speed, heading for target.
 /// </summary>
 public class ObstacleOscillation : MonoBehaviour
 {
@@ -24,11 +24,16 @@ public class ObstacleOscillation : MonoBehaviour
 
     void FixedUpdate()
     {
-        // Total velocity is compared, so forward motion from other scripts also counts toward the
-        // cap.
-        if (rb.velocity.magnitude < speed)
+        // Switches target to the other end once there; only the sideways speed is set, so forward
+        // motion from other scripts goes on.
+        if (tf.position.x >= max)
         {
-            rb.AddForce(Vector3.right);
+            target = min;
         }
+        else if (tf.position.x <= min)
+        {
+            target = max;
+        }
+        rb.AddForce(Vector3.right * ((target > tf.position.x ? speed : -speed) - rb.velocity.x), ForceMode.VelocityChange);
     }
 }

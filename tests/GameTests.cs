@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using TMPro;
@@ -270,5 +271,43 @@ public class GameTests
         Assert.Contains("", new[] { Text("LeftText"), Text("RightText") });
         Play("wait 10.1");
         Assert.Equal("", Text("LeftText") + Text("RightText"));
+    }
+
+    [Fact]
+    public void ANewRecordKeepsItsTextWithTheGameOverMenu()
+    {
+        Play("click play", "wait 5");
+        Assert.True(Shown("NewHighScore"));
+        Assert.Equal("High Score: " + PlayerPrefs.GetFloat("HighScore"), Text("HighScore"));
+    }
+
+    [Fact]
+    public void OptionsFromTheGameOverMenuShowAloneAndGoBackToIt()
+    {
+        Play("click play", "wait 5", "click options", "space");
+        Assert.True(Shown("OptionsMenu"));
+        Assert.False(Shown("GameOverMenu"));
+        Assert.True(Exploded);
+        Play("esc");
+        Assert.True(Shown("GameOverMenu"));
+        Assert.False(Shown("OptionsMenu"));
+    }
+
+    [Fact]
+    public void TheOscillatingObstacleSwingsBetweenMinAndMax()
+    {
+        Play("click play");
+        Spawner.obstacles = new() { Get("Swinger") };
+        var xs = new List<float>();
+        for (int i = 0; i < 140; i++)
+        {
+            Play("right 0.02");
+            xs.Add(Live("Obstacle")[0].transform.position.x);
+        }
+        int turn = xs.IndexOf(xs.Max());
+        Assert.InRange(xs.Max(), 4, 4.1f);
+        Assert.InRange(xs.Min(), -4.1f, -4);
+        Assert.True(turn > 0 && turn < xs.IndexOf(xs.Min()));
+        Assert.Equal(0.1f, xs[1] - xs[0], 0.001);
     }
 }
