@@ -12,21 +12,20 @@ public class SpawnObstacle : MonoBehaviour
     public List<GameObject> obstacles;
     public List<GameObject> hardObstacles;
 
-    private float timeSinceSpawn;
+    private float timeOfLastSpawn;
     private bool isHard;
 
     void Start()
     {
-        timeSinceSpawn = 0;
+        timeOfLastSpawn = 0;
         isHard = false;
         SpawnNewObst();
     }
 
     void Update()
     {
-        // Despite its name timeSinceSpawn holds the time of the last spawn, so this is the elapsed
-        // time.
-        if(Time.fixedTime - timeSinceSpawn > spawnInterval)
+        // Elapsed time since the last spawn.
+        if(Time.fixedTime - timeOfLastSpawn > spawnInterval)
         {
             SpawnNewObst();
         }
@@ -50,7 +49,7 @@ public class SpawnObstacle : MonoBehaviour
         GameObject newObst = Instantiate(obstacles[Random.Range(0, obstacles.Count)], gameObject.transform);
         newObst.SetActive(true);
 
-        timeSinceSpawn = Time.fixedTime;
+        timeOfLastSpawn = Time.fixedTime;
 
     }
 
